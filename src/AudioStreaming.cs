@@ -24,6 +24,7 @@ public class AudioStreaming : MonoBehaviour {
 		// The request starts as soon as the WWW is created, so voiceURL must be set before Start
 		// runs.
 		www = new WWW (voiceURL);
+		StartCoroutine(WaitForAudioClip());
 		audio = GetComponent<AudioSource> ();
 		// A panLevel of 0 plays the source as 2D, with no distance falloff.
 		audio.panLevel = 0;
@@ -45,7 +46,7 @@ public class AudioStreaming : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// audio.clip is assigned only when this runs as a coroutine; Update then plays it.
+	/// Started by Start; assigns audio.clip once the download is done, and Update then plays it.
 	/// </summary>
 	public IEnumerator WaitForAudioClip()
 	{

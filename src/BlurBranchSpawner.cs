@@ -61,7 +61,7 @@ public class BlurBranchSpawner : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		if(!branchPrefab)
+		if(!reverseSpawn)
 		{
 			if(spawnPosition<distanceChecker.position.y)
 			{
@@ -70,7 +70,7 @@ public class BlurBranchSpawner : MonoBehaviour {
 			}
 		}
 
-		if(!branchPrefab)
+		if(reverseSpawn)
 		{
 			if(spawnPosition>distanceChecker.position.y)
 			{

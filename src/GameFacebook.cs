@@ -233,7 +233,7 @@ public class GameFacebook : MonoBehaviour
 		{
 		}else if(nextAction == NEXT_ACTION_POST_TO_WALL)
 		{
-			
+			PostScoreToWall(tempScore);
 		}else if(nextAction == NEXT_ACTION_POST_REQUEST_PERMISSION)
 		{
 		}
@@ -347,7 +347,14 @@ public class GameFacebook : MonoBehaviour
         else
             return;
 
-		
+		PostScore(score);
+	}
+
+	/// <summary>
+	/// Posts the score to the network as it is, with no record check.
+	/// </summary>
+	private void PostScore(int score)
+	{
 		string apiEndpoint = "me/scores";
 		Dictionary<string, object> args;
 		
@@ -426,7 +433,7 @@ public class GameFacebook : MonoBehaviour
 		{
 			// local high score is big then score on FB
 			// save local high score to FB
-			this.SaveScore(PlayerPrefs.GetInt("player_score"));
+			this.PostScore(PlayerPrefs.GetInt("player_score"));
 			Debug.Log("save to FB");
 		}else{ // save FB score to local
 			// Reached when the network score is equal or higher. It becomes the stored best and is

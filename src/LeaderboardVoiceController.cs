@@ -70,11 +70,12 @@ public class LeaderboardVoiceController : MonoBehaviour
 			backButtonTimer = 0;
 			backButtonAnimation.Play();
 		}
-		// The logout timer is rerolled the same way but starts no animation.
+		// The logout button animation replays the same way.
 		if(logoutButtonTimer >= logoutButtonTriggerTimer)
 		{
 			logoutButtonTriggerTimer = Random.Range(1.0f,4.0f);
 			logoutButtonTimer = 0;
+			logoutButtonAnimation.Play();
 		}
 
 		if(Input.GetKeyDown(KeyCode.Escape))

@@ -46,6 +46,8 @@ public static class FacebookAndroid
 		Engine.Post(FacebookManager.Reauthorized);
 	}
 
+	internal static void Clear() { user = null; permissions.Clear(); }
+
 	public static List<object> getSessionPermissions() { return new List<object>(permissions); }
 
 	public static void logout()

@@ -339,7 +339,7 @@ namespace UnityEngine
 		public static void Quit() { Engine.QuitNow(); }
 		public static int LoadedLevel { get { return Engine.loadedLevel; } }
 		public static IEnumerable<GameObject> Objects { get { return Engine.Objects.Where(g => !g.destroyed); } }
-		public static void Reset() { Engine.Reset(); Input.Clear(); Microphone.Clear(); PlayerPrefs.Reload(); GUI.EndFrame(); }
+		public static void Reset() { Engine.Reset(); Input.Clear(); Microphone.Clear(); PlayerPrefs.Reload(); GUI.EndFrame(); FacebookAndroid.Clear(); }
 
 		// Finds an active object by name or by a parent/child path.
 		public static GameObject Find(string path)
