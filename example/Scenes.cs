@@ -335,7 +335,7 @@ public static class Scenes
 		end.button_Ranking = Inactive(Button("Ranking", over.transform, 0, -4, UILayer));
 		end.button_Record = Button("Record", over.transform, -5, 1, UILayer);
 		end.animation_Record = Anim(end.button_Record, "Take 001", 4f);
-		end.audioRecorder = end.button_Record.AddComponent<AudioRecorder>();
+		end.audioRecorder = Obj("Recorder", over.transform).AddComponent<AudioRecorder>();
 		end.button_PlaySound = Inactive(Button("Replay_Sound", over.transform, -5, 1, UILayer));
 		end.button_Replay = Button("Replay", over.transform, 5, 1, UILayer);
 		end.button_FBSkip = Inactive(Button("Facebook_Skip", over.transform, 5, -8, UILayer));
@@ -377,8 +377,8 @@ public static class Scenes
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.AddComponent<ScrollCameraScript>();
-		Transform top = Obj("TopChecker", cam.transform, 0, 28, 50).transform;
-		Transform btm = Obj("BottomChecker", cam.transform, 0, -28, 50).transform;
+		Transform top = Obj("TopChecker", cam.transform, 0, 40, 50).transform;
+		Transform btm = Obj("BottomChecker", cam.transform, 0, -44, 50).transform;
 		var normal = new Material { name = "base normal" };
 		var highlight = new Material { name = "base highlight" };
 		Texture2D empty = Texture("empty");

@@ -64,7 +64,8 @@ namespace UnityEngine
 		internal static string Target(string url)
 		{
 			string server = Settings.Get("GAME_SERVER", "http://127.0.0.1:5080").TrimEnd('/');
-			if (!Uri.TryCreate(url, UriKind.Absolute, out Uri u)) return server + "/" + url.TrimStart('/');
+			if (!url.StartsWith("http://") && !url.StartsWith("https://") || !Uri.TryCreate(url, UriKind.Absolute, out Uri u))
+				return server + "/" + url.TrimStart('/');
 			return server + u.PathAndQuery;
 		}
 
