@@ -54,7 +54,7 @@ public class JobTests : GameTest
 		List<string> shown = Do("tap 540,700", "wait 0.3", "show");
 		Assert.Contains("text Score: 1", shown);
 		Assert.Contains("sound Obstacle 0: cow_moo", shown);
-		Assert.Contains(Find("Obstacle 0").GetComponentsInChildren<Animation>(), a => a.name == "Picture" && a.IsPlaying("Take 001"));
+		Assert.Contains(Find("Obstacle 0").transform.GetComponentsInChildren<Animation>(), a => a.name == "Picture" && a.IsPlaying("Take 001"));
 		float top = Host.Objects.Where(g => g.name.StartsWith("Obstacle ")).Max(g => g.transform.position.y);
 		for (int i = 0; i < 4; i++) PlayerBehaviour.instance.AddScore();
 		Assert.True(Host.Objects.Where(g => g.name.StartsWith("Obstacle ")).Max(g => g.transform.position.y) > top);

@@ -9,7 +9,7 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21 }
+	public enum AudioType { UNKNOWN = 0, MPEG = 13, WAV = 20 }
 
 	public class AnimationState
 	{
@@ -66,7 +66,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return states.Values.Any(s => s.playing); } }
 		public bool IsPlaying(string name) { return this[name] != null && this[name].playing; }
 		public bool Play() { return defaultClip != null && Play(defaultClip); }
-		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string name, PlayMode mode) { return Play(name); }
 		public bool Play(string name)
 		{
@@ -77,7 +76,6 @@ namespace UnityEngine
 			return true;
 		}
 		public void Stop() { foreach (AnimationState s in states.Values) { s.playing = false; s.time = 0; } }
-		public void Stop(string name) { if (this[name] != null) { this[name].playing = false; this[name].time = 0; } }
 
 		internal void Advance(float dt) { foreach (AnimationState s in states.Values.ToList()) if (s.playing) s.Advance(dt, gameObject); }
 		internal override void OnEngineEnable() { if (playAutomatically && !isPlaying) Play(); }
@@ -117,11 +115,6 @@ namespace UnityEngine
 		public bool GetData(float[] buffer, int offsetSamples)
 		{
 			Array.Copy(data, offsetSamples * channels, buffer, 0, Math.Min(buffer.Length, data.Length - offsetSamples * channels));
-			return true;
-		}
-		public bool SetData(float[] buffer, int offsetSamples)
-		{
-			Array.Copy(buffer, 0, data, offsetSamples * channels, Math.Min(buffer.Length, data.Length - offsetSamples * channels));
 			return true;
 		}
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool threeD, bool stream)

@@ -32,7 +32,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class WWW : IDisposable
+	public class WWW
 	{
 		internal static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		volatile bool done;
@@ -45,7 +45,6 @@ namespace UnityEngine
 		public byte[] bytes { get { return _bytes; } }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(_bytes); } }
 		public string data { get { return text; } }
-		public float progress { get { return done ? 1 : 0; } }
 		public Texture2D texture { get { return new Texture2D(8, 8) { name = url, bytes = _bytes }; } }
 		public AudioClip audioClip { get { return GetAudioClip(true, false); } }
 		public AudioClip GetAudioClip(bool threeD, bool stream = false, AudioType audioType = AudioType.UNKNOWN)
@@ -82,7 +81,5 @@ namespace UnityEngine
 			catch (Exception ex) { _error = ex.Message; }
 			done = true;
 		}
-
-		public void Dispose() { }
 	}
 }

@@ -9,8 +9,7 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public bool isKinematic;
-		internal override void CopyFrom(Component src) { velocity = ((Rigidbody)src).velocity; isKinematic = ((Rigidbody)src).isKinematic; }
+		internal override void CopyFrom(Component src) { velocity = ((Rigidbody)src).velocity; }
 	}
 
 	public class Collider : Component
@@ -63,7 +62,7 @@ namespace UnityEngine
 
 		internal static void Step(float dt)
 		{
-			var bodies = Engine.Objects.Where(g => !g.destroyed && g.activeInHierarchy).Select(g => g.GetComponent<Rigidbody>()).Where(r => r != null && !r.isKinematic).ToList();
+			var bodies = Engine.Objects.Where(g => !g.destroyed && g.activeInHierarchy).Select(g => g.GetComponent<Rigidbody>()).Where(r => r != null).ToList();
 			foreach (Rigidbody rb in bodies) rb.transform.position += rb.velocity * dt;
 			var all = Colliders().ToList();
 			var now = new HashSet<(Collider, Collider)>();

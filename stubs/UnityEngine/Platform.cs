@@ -13,11 +13,10 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float fixedDeltaTime { get { return 0.02f; } }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum KeyCode { None, Escape }
 
 	public struct Touch
 	{
@@ -86,7 +85,6 @@ namespace UnityEngine
 			}
 		}
 		public static int targetFrameRate { get; set; }
-		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static AsyncOperation LoadLevelAsync(int index) { return Engine.RequestLoad(index); }
 		public static void Quit() { Debug.Log("[engine] Application.Quit"); Engine.QuitNow(); }
 	}
@@ -151,8 +149,6 @@ namespace UnityEngine
 		{
 			return TryGet(key, JsonValueKind.String, out JsonElement e) ? e.GetString() : defaultValue;
 		}
-		public static void DeleteAll() { values = new Dictionary<string, JsonElement>(); File.Delete(FilePath); }
-		public static void Save() { }
 	}
 
 	public class TextAsset : Object
