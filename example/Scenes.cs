@@ -142,21 +142,21 @@ public static class Scenes
 		}
 	}
 
+	static GameObject Music(string tag, string clip)
+	{
+		GameObject music = Obj(tag);
+		music.tag = tag;
+		AudioSource source = music.AddComponent<AudioSource>();
+		source.clip = Clip(clip, 30);
+		source.loop = true;
+		return music;
+	}
+
 	// ---- scene 0: the game
 	static void Game()
 	{
-		GameObject music = Obj("MusicNormal");
-		music.tag = "MusicNormal";
-		AudioSource m1 = music.AddComponent<AudioSource>();
-		m1.clip = Clip("music normal", 30);
-		m1.loop = true;
-		music.AddComponent<DontDestroyMusic1>();
-		GameObject musicOver = Obj("MusicGameOver");
-		musicOver.tag = "MusicGameOver";
-		AudioSource m2 = musicOver.AddComponent<AudioSource>();
-		m2.clip = Clip("music game over", 30);
-		m2.loop = true;
-		musicOver.AddComponent<DontDestroyMusic2>();
+		Music("MusicNormal", "music normal").AddComponent<DontDestroyMusic1>();
+		Music("MusicGameOver", "music game over").AddComponent<DontDestroyMusic2>();
 
 		// camera with its intro Animator; the UI hangs from it
 		GameObject cam = Obj("Main Camera", null, 0, 8, -50);

@@ -63,6 +63,14 @@ public abstract class GameTest : IDisposable
 		Driver.Start(scene);
 	}
 
+	// A returning player with these coins and only the first avatar.
+	protected static void Coins(int coins)
+	{
+		PlayerPrefs.SetInt("ingame_coin", coins);
+		PlayerPrefs.SetInt("currentAvatar", 0);
+		PlayerPrefsX.SetStringArray("unlockedAvatarString", new[] { "Chicken Parent 05" });
+	}
+
 	protected List<string> Do(params string[] lines)
 	{
 		var shown = new List<string>();

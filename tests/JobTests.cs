@@ -76,9 +76,7 @@ public class JobTests : GameTest
 	[Fact]
 	public void Job06_Coins()
 	{
-		PlayerPrefs.SetInt("ingame_coin", 40);
-		PlayerPrefs.SetInt("currentAvatar", 0);
-		PlayerPrefsX.SetStringArray("unlockedAvatarString", new[] { "Chicken Parent 05" });
+		Coins(40);
 		Launch();
 		PlayToGameOver();
 		Assert.Contains("text Coin_Text: 41", Show());
@@ -88,9 +86,7 @@ public class JobTests : GameTest
 	[Fact]
 	public void Job07_Avatars()
 	{
-		PlayerPrefs.SetInt("ingame_coin", 600);
-		PlayerPrefs.SetInt("currentAvatar", 0);
-		PlayerPrefsX.SetStringArray("unlockedAvatarString", new[] { "Chicken Parent 05" });
+		Coins(600);
 		Launch();
 		Do("wait 1", "tap Avatar_Button", "wait 1", "tap Avatar_Button_Right", "wait 1");
 		Assert.NotNull(Find("Treasure Box(Clone)"));

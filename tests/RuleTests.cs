@@ -79,9 +79,7 @@ public class GameOverScreenTests : GameTest
 	[Fact]
 	public void Coins_AreCappedAt9999()
 	{
-		PlayerPrefs.SetInt("ingame_coin", 9999);
-		PlayerPrefs.SetInt("currentAvatar", 0);
-		PlayerPrefsX.SetStringArray("unlockedAvatarString", new[] { "Chicken Parent 05" });
+		Coins(9999);
 		Launch();
 		PlayToGameOver();
 		Assert.Equal(9999, PlayerPrefs.GetInt("ingame_coin"));
@@ -91,9 +89,7 @@ public class GameOverScreenTests : GameTest
 	[Fact]
 	public void BuyAvatar_IsRefusedUnder500Coins()
 	{
-		PlayerPrefs.SetInt("ingame_coin", 499);
-		PlayerPrefs.SetInt("currentAvatar", 0);
-		PlayerPrefsX.SetStringArray("unlockedAvatarString", new[] { "Chicken Parent 05" });
+		Coins(499);
 		Launch();
 		Do("wait 1", "tap Avatar_Button", "wait 1", "tap Avatar_Button_Right", "wait 1", "tap Avatar_Button_Buy", "wait 1.5");
 		Assert.True(Find("Avatar_Button_Buy/Buy_Grey").activeSelf);
