@@ -167,7 +167,7 @@ namespace UnityEngine
 		{
 			if (assets.TryGetValue(path, out Object asset) && type.IsInstanceOfType(asset)) return asset;
 			string basePath = Path.Combine(Application.dataPath, "Resources", path);
-			foreach (string ext in new[] { ".txt", ".json", ".bytes" })
+			foreach (string ext in new[] { ".txt", ".json" })
 				if (File.Exists(basePath + ext) && type.IsAssignableFrom(typeof(TextAsset)))
 					return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(basePath + ext), bytes = File.ReadAllBytes(basePath + ext) };
 			if (File.Exists(basePath + ".wav") && type.IsAssignableFrom(typeof(AudioClip)))
