@@ -402,7 +402,7 @@ public static class Scenes
 			Box(Obj("Voice_Collision", row.transform, 9, 0), 3, 3);
 		}
 		GameObject ui = Obj("LeaderboardUI");
-		ui.AddComponent<AudioSource>().pitch = 1.4f;
+		ui.AddComponent<AudioSource>();
 		LeaderboardVoiceController lv = ui.AddComponent<LeaderboardVoiceController>();
 		GameObject backParent = Obj("BackParent", cam.transform, -11, 20.5f, 10);
 		lv.backButtonParent = backParent.transform;
