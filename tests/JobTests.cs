@@ -237,6 +237,13 @@ public class JobTests : GameTest
 	{
 		OpenLeaderboard();
 		Assert.Contains("text Best_Score: 1", Show());
+		bool bounced = false;
+		for (int i = 0; i < 45 && !bounced; i++)
+		{
+			Do("wait 0.1");
+			bounced = Find("logout").animation.isPlaying;
+		}
+		Assert.True(bounced);
 		Do("tap logout", "wait 0.5");
 		Assert.False(GameFacebook.instance.loggedIn);
 		Assert.Null(Find("logout"));
