@@ -415,7 +415,8 @@ public static class Scenes
 		Box(lv.logoutButton, 4, 2);
 		lv.logoutButtonAnimation = Anim(lv.logoutButton, "bounce", 0.5f);
 		lv.loadingIcon = Inactive(Sprite("Loading", cam.transform, 0, 0, 9));
-		Text("Best_Score", cam.transform, 0, 17, "").gameObject.AddComponent<LeaderboardSetScore>().score = cam.transform.FindChild("Best_Score").GetComponent<TextMesh>();
+		TextMesh best = Text("Best_Score", cam.transform, 0, 17);
+		best.gameObject.AddComponent<LeaderboardSetScore>().score = best;
 	}
 
 	// ---- the small tool scenes the other scripts were made for

@@ -63,6 +63,15 @@ public abstract class GameTest : IDisposable
 		Driver.Start(scene);
 	}
 
+	// Logged in as Ann with a score and a voice, the leaderboard scene is opened from the game-over screen.
+	protected void OpenLeaderboard()
+	{
+		Server.Voices["1"] = File.ReadAllBytes(Wav("ann.wav", 1, 0.3f));
+		Launch("game", "1:Ann");
+		PlayToGameOver();
+		Do("tap Facebook", "wait 2", "tap Ranking", "wait 2");
+	}
+
 	// A returning player with these coins and only the first avatar.
 	protected static void Coins(int coins)
 	{

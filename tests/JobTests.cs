@@ -196,15 +196,6 @@ public class JobTests : GameTest
 		Assert.Equal(17, GameFacebook.instance.GetAudioListCount());
 	}
 
-	// Logged in as Ann with a score, the leaderboard scene is opened from the game-over screen.
-	void OpenLeaderboard()
-	{
-		Server.Voices["1"] = File.ReadAllBytes(Wav("ann.wav", 1, 0.3f));
-		Launch("game", "1:Ann");
-		PlayToGameOver();
-		Do("tap Facebook", "wait 2", "tap Ranking", "wait 2");
-	}
-
 	[Fact]
 	public void Job15_LeaderboardScene()
 	{

@@ -169,9 +169,7 @@ public class VoiceAndLeaderboardTests : GameTest
 	[Fact]
 	public void LeaderboardRows_RecycleAtBothEdges_WithinTheScrollBounds()
 	{
-		Launch("game", "1:Ann");
-		PlayToGameOver();
-		Do("tap Facebook", "wait 2", "tap Ranking", "wait 2");
+		OpenLeaderboard();
 		Transform cam = Find("Main Camera").transform;
 		Do("drag -200", "wait 2");
 		Assert.Equal(-20f, cam.position.y, 2);

@@ -140,7 +140,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 	}
 
-	public sealed class Coroutine { internal IEnumerator routine; internal MonoBehaviour owner; internal Stack<IEnumerator> stack = new Stack<IEnumerator>(); internal bool done; }
+	public sealed class Coroutine { internal MonoBehaviour owner; internal Stack<IEnumerator> stack = new Stack<IEnumerator>(); internal bool done; }
 
 	public sealed class WaitForSeconds
 	{

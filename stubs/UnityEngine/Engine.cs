@@ -55,8 +55,10 @@ namespace UnityEngine
 			if (c.awoken || !c.gameObject.activeInHierarchy) return;
 			c.awoken = true;
 			Call(c, "Awake");
-			if (IsEnabled(c) && !c.IsDead) { c.OnEngineEnable(); Call(c, "OnEnable"); }
+			if (IsEnabled(c) && !c.IsDead) Enable(c);
 		}
+
+		static void Enable(Component c) { c.OnEngineEnable(); Call(c, "OnEnable"); }
 
 		static IEnumerable<Component> ActiveSubtree(GameObject go)
 		{
@@ -72,14 +74,14 @@ namespace UnityEngine
 			foreach (Component c in ActiveSubtree(go).ToList())
 			{
 				if (deferDepth > 0) { if (active && !c.awoken) pending.Add(c); continue; }
-				if (active) { if (!c.awoken) Wake(c); else if (IsEnabled(c)) { c.OnEngineEnable(); Call(c, "OnEnable"); } }
+				if (active) { if (!c.awoken) Wake(c); else if (IsEnabled(c)) Enable(c); }
 				else if (c.awoken && IsEnabled(c)) Call(c, "OnDisable");
 			}
 		}
 
 		internal static void EnabledChanged(Behaviour b, bool value)
 		{
-			if (value) { b.OnEngineEnable(); Call(b, "OnEnable"); } else Call(b, "OnDisable");
+			if (value) Enable(b); else Call(b, "OnDisable");
 		}
 
 		static MethodInfo Find(Type t, string name)
@@ -90,8 +92,6 @@ namespace UnityEngine
 					.FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
 			return methods[(t, name)] = m;
 		}
-
-		internal static bool HasMethod(Component c, string name) { return c is MonoBehaviour && Find(c.GetType(), name) != null; }
 
 		// Calls a script message on any access level; an exception is logged and the loop goes on.
 		internal static void Call(Component c, string name, object arg = null)
@@ -119,7 +119,7 @@ namespace UnityEngine
 		// ---- coroutines
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			var co = new Coroutine { owner = owner, routine = routine };
+			var co = new Coroutine { owner = owner };
 			co.stack.Push(routine);
 			if (Step(co)) coroutines.Add(co);
 			return co;
@@ -252,20 +252,21 @@ namespace UnityEngine
 					foreach (Component c in go.components.ToArray()) yield return c;
 		}
 
-		static void Each(string message)
+		// The scripts that get a message now: awake, enabled and still active; started or not as asked.
+		static IEnumerable<MonoBehaviour> Scripts(bool started)
 		{
 			foreach (Component c in Live())
-				if (c is MonoBehaviour mb && mb.awoken && mb.started && mb.enabled && !mb.IsDead && mb.gameObject.activeInHierarchy) Call(mb, message);
+				if (c is MonoBehaviour mb && mb.awoken && mb.started == started && mb.enabled && !mb.IsDead && mb.gameObject.activeInHierarchy) yield return mb;
 		}
+
+		static void Each(string message) { foreach (MonoBehaviour mb in Scripts(true)) Call(mb, message); }
 
 		internal static void Frame()
 		{
 			float dt = 1f / 60f;
 			Time.deltaTime = dt;
 			RunPosted();
-			foreach (Component c in Live())
-				if (c is MonoBehaviour mb && mb.awoken && !mb.started && mb.enabled && !mb.IsDead && mb.gameObject.activeInHierarchy)
-				{ mb.started = true; Call(mb, "Start"); }
+			foreach (MonoBehaviour mb in Scripts(false)) { mb.started = true; Call(mb, "Start"); }
 			fixedAccum += dt;
 			while (fixedAccum >= 0.02f - 1e-5f)
 			{

@@ -199,6 +199,7 @@ namespace UnityEngine
 		static AudioClip recording, source;
 		static float startTime;
 		static bool looping;
+		static int filled;
 
 		static AudioClip Source
 		{
@@ -220,6 +221,7 @@ namespace UnityEngine
 			recording = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false, false);
 			startTime = Time.time;
 			looping = loop;
+			filled = 0;
 			return recording;
 		}
 		public static bool IsRecording(string deviceName) { return recording != null; }
@@ -232,10 +234,10 @@ namespace UnityEngine
 			int total = recording.data.Length;
 			int heard = (int)((Time.time - startTime) * recording.frequency);
 			if (!looping && heard >= total) heard = total;
-			for (int i = 0; i < Math.Min(heard, looping ? heard : total); i++)
+			for (; filled < heard; filled++)
 			{
-				int srcIndex = (int)((long)i * src.frequency / recording.frequency) * src.channels;
-				recording.data[i % total] = srcIndex < src.data.Length ? src.data[srcIndex] : 0;
+				int srcIndex = (int)((long)filled * src.frequency / recording.frequency) * src.channels;
+				recording.data[filled % total] = srcIndex < src.data.Length ? src.data[srcIndex] : 0;
 			}
 			if (!looping && heard >= total) recording = null;
 		}
@@ -245,7 +247,6 @@ namespace UnityEngine
 	public class Texture2D : Object
 	{
 		public int width, height;
-		internal byte[] bytes;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 	}
 

@@ -45,7 +45,7 @@ namespace UnityEngine
 		public byte[] bytes { get { return _bytes; } }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(_bytes); } }
 		public string data { get { return text; } }
-		public Texture2D texture { get { return new Texture2D(8, 8) { name = url, bytes = _bytes }; } }
+		public Texture2D texture { get { return new Texture2D(8, 8) { name = url }; } }
 		public AudioClip audioClip { get { return GetAudioClip(true, false); } }
 		public AudioClip GetAudioClip(bool threeD, bool stream = false, AudioType audioType = AudioType.UNKNOWN)
 		{
