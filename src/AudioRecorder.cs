@@ -21,6 +21,7 @@ public class AudioRecorder : MonoBehaviour
     // inital setup
     void Start()
     {   
+        goAudioSource = GetComponent<AudioSource>();
         // check for microphone
         if(Microphone.devices.Length <= 0)
         {
@@ -36,9 +37,6 @@ public class AudioRecorder : MonoBehaviour
             {   //These 2 lines added cause editor gives min/max values as 0
                 maxFreq = 44100;
             }
-            // goAudioSource is only assigned when a microphone was found; the methods below use it
-            // without a check.
-            goAudioSource = GetComponent<AudioSource>();
             // Raises the pitch of everything this source plays, both the replayed recording and
             // the downloaded clip.
             goAudioSource.pitch = 1.4f;
@@ -132,7 +130,7 @@ public class AudioRecorder : MonoBehaviour
     /// </summary>
     private void SubmitAudio()
     {
-        string dataUrl = "http://203.0.113.10/Pocok/Submission/AudioSubmission.ashx";
+        string dataUrl = "https://203.0.113.10/Pocok/Submission/AudioSubmission.ashx";
         string filepath = Application.persistentDataPath;
         byte[] soundBytes = System.IO.File.ReadAllBytes(filepath + "/myfile.wav");
         

@@ -243,6 +243,7 @@ public class EndGameUIController : MonoBehaviour
 
 			case TouchPhase.Began:
 				
+				buttonPressed = null;
 				// Uses the mouse position, which Unity maps to the first touch on mobile.
 				Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 				RaycastHit hit;
@@ -293,6 +294,10 @@ public class EndGameUIController : MonoBehaviour
 
 
 			case TouchPhase.Stationary:
+				if (buttonPressed == null)
+				{
+					break;
+				}
 				ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 				if (Physics.Raycast (ray, out hit, 500.0f, UI_LayerMask))
 				{
@@ -339,6 +344,10 @@ public class EndGameUIController : MonoBehaviour
 
 			case TouchPhase.Ended:
 
+				if (buttonPressed == null)
+				{
+					break;
+				}
 				buttonPressed.renderer.enabled = true;	
 				buttonPressed_child.renderer.enabled = false;
 
@@ -361,7 +370,6 @@ public class EndGameUIController : MonoBehaviour
 							facebook_LoggedIn = false;
 
 							PlayerPrefs.SetInt ("firstPlay", 1);
-							firstPlay = true;
 
 							GameFacebook.instance.Login ();
 
@@ -375,6 +383,7 @@ public class EndGameUIController : MonoBehaviour
 								button_FBSkip.SetActive (false);
 								playFBAnimation = true;
 							}
+							firstPlay = false;
 
 						}
 						else if (hit.transform.name == "Ranking")
@@ -440,7 +449,7 @@ public class EndGameUIController : MonoBehaviour
 							grey_Transparent.SetActive (false);
 							button_FBSkip.SetActive (false);
 							PlayerPrefs.SetInt ("firstPlay", 1);
-							firstPlay = true;
+							firstPlay = false;
 							playFBAnimation = true;
 						}
 

@@ -434,6 +434,7 @@ public class GameFacebook : MonoBehaviour
 			// local high score is big then score on FB
 			// save local high score to FB
 			this.PostScore(PlayerPrefs.GetInt("player_score"));
+			_bestScore = PlayerPrefs.GetInt("player_score");
 			Debug.Log("save to FB");
 		}else{ // save FB score to local
 			// Reached when the network score is equal or higher. It becomes the stored best and is
@@ -494,6 +495,15 @@ public class GameFacebook : MonoBehaviour
 	private void OnLeaderboardComplete(string error, object result)
 	{
 		Debug.Log("Facebook >> OnLeaderboardComplete");
+
+		// On an error the list is kept as it was, and the waiting screen is still called back.
+		if((error != null && error != string.Empty) || result == null)
+		{
+			Debug.Log("error : " + error);
+			if (leaderboardCallback != null)
+				leaderboardCallback();
+			return;
+		}
 
 		TextAsset friendsVoice = (TextAsset)Resources.Load("leaderboard", typeof(TextAsset));
 
@@ -602,10 +612,10 @@ public class GameFacebook : MonoBehaviour
 		{
 			// try again
 			playerDetailList[userCount].player_AudioClip = null;
-			WWW retryWWW = new WWW(www.url);
 			playerDetailList[userCount].grabAudioTried++;
 			if(playerDetailList[userCount].grabAudioTried < 10)
 			{
+				WWW retryWWW = new WWW(www.url);
 				Debug.Log("audioNumber " + userCount + " grabAudioTried : " + playerDetailList[userCount].grabAudioTried );
 				StartCoroutine(LoadAudioClip(userCount, retryWWW));
 			}else

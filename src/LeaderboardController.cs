@@ -258,7 +258,7 @@ public class LeaderboardController : MonoBehaviour
         }
 
         // This catches a picture that finished loading after the row was filled.
-        if (!pictureIsSet && playerDetailList[currentPosInList].player_Img != null)
+        if (!pictureIsSet && currentPosInList < playerDetailList.Count && playerDetailList[currentPosInList].player_Img != null)
         {
             playerPictureMat.mainTexture = playerDetailList[currentPosInList].player_Img;
         }

@@ -22,19 +22,17 @@ public class PushNotification : MonoBehaviour {
 
 	public void UpdateTokenID()
 	{
-		// Sends only when the flag is 1. The flag is cleared once the request starts, whatever its
-		// outcome.
+		// Sends only when the flag is 1. The flag is cleared once the server has taken the token.
 		if(PlayerPrefs.GetInt("NeedUpdateToken") == 1)
 		{
 			Debug.Log("UpdateTokenID");
 			SendTokenToServer();
-			PlayerPrefs.SetInt("NeedUpdateToken",0);
 		}
 	}
 
 	void SendTokenToServer()
 	{
-		string URL = "http://203.0.113.10/GameServer/Push/RegisterDevice.ashx";
+		string URL = "https://203.0.113.10/GameServer/Push/RegisterDevice.ashx";
 		WWWForm form = new WWWForm();
 		if(PlayerPrefs.HasKey("player_id"))
 		{
@@ -55,6 +53,7 @@ public class PushNotification : MonoBehaviour {
 		if (www.error == null || www.error == string.Empty)
 		{
 			Debug.Log("WWW Send Token Ok!: " + www.data);
+			PlayerPrefs.SetInt("NeedUpdateToken",0);
 		}else{
 			Debug.Log("WWW Send Token Error: " + www.error);
 		}

@@ -42,6 +42,25 @@ public class ScoreSyncTests : GameTest
 	{
 		LoggedIn(12, 10);
 		Assert.Equal(12, Server.Scores["1"]);
+		Assert.Equal(12, PlayerPrefs.GetInt("player_score"));
+		Assert.Equal(12, GameFacebook.instance.bestScore);
+	}
+
+	[Fact]
+	public void TokenUpload_IsSentAgainAfterAFailure()
+	{
+		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
+		LoggedIn(0, null);
+		PlayerPrefs.SetInt("NeedUpdateToken", 1);
+		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:1");
+		try { PushNotification.instance.UpdateTokenID(); Do("wait 0.5"); }
+		finally { Environment.SetEnvironmentVariable("GAME_SERVER", server); }
+		Assert.Contains("WWW Send Token Error", Log);
+		Assert.Equal(1, PlayerPrefs.GetInt("NeedUpdateToken"));
+		PushNotification.instance.UpdateTokenID();
+		Do("wait 0.5");
+		Assert.Contains(Server.Devices, d => d.fbid == "1");
+		Assert.Equal(0, PlayerPrefs.GetInt("NeedUpdateToken"));
 	}
 
 	[Fact]
@@ -123,6 +142,8 @@ public class GameOverScreenTests : GameTest
 	{
 		Launch();
 		PlayToGameOver();
+		Do("tap 540,1900", "wait 0.2");
+		Assert.DoesNotContain("Error:", Log);
 		Touch(TouchPhase.Began, "GameOverUI/Replay");
 		Assert.False(Find("GameOverUI/Replay").renderer.enabled);
 		Touch(TouchPhase.Moved, "GameOverUI/Record");
@@ -131,6 +152,11 @@ public class GameOverScreenTests : GameTest
 		Do("wait 0.5");
 		Assert.DoesNotContain("ReplayButtonPressed", Log);
 		Assert.DoesNotContain("StartRecording", Log);
+		Input.SetTouch(TouchPhase.Began, new Vector2(540, 1900), new Vector2(0, 0));
+		Host.Frame();
+		Touch(TouchPhase.Ended, "GameOverUI/Replay");
+		Do("wait 0.5");
+		Assert.DoesNotContain("ReplayButtonPressed", Log);
 		Assert.NotNull(Find("GameOverUI"));
 		Do("tap GameOverUI/Replay", "wait 0.5");
 		Assert.Null(Find("GameOverUI"));
@@ -143,6 +169,8 @@ public class GameOverScreenTests : GameTest
 		PlayToGameOver();
 		Do("key Escape", "wait 0.5");
 		Assert.NotNull(Find("GameOverUI"));
+		Do("tap Facebook", "wait 0.5", "key Escape", "wait 0.5");
+		Assert.Null(Find("GameOverUI"));
 		PlayerPrefs.SetInt("firstPlay", 1);
 		Launch();
 		PlayToGameOver();
@@ -183,6 +211,30 @@ public class VoiceAndLeaderboardTests : GameTest
 		shown = Show();
 		Assert.Contains("text Rank_Text: 1", shown);
 		Assert.DoesNotContain("text Rank_Text: 20", shown);
+		Assert.DoesNotContain("Error:", Log);
+	}
+
+	[Fact]
+	public void Ranking_WithTheGraphDown_StillOpensTheLeaderboard()
+	{
+		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
+		Launch("game", "1:Ann");
+		PlayToGameOver();
+		Do("tap Facebook", "wait 2");
+		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:1");
+		try { Do("tap Ranking", "wait 2"); }
+		finally { Environment.SetEnvironmentVariable("GAME_SERVER", server); }
+		Assert.DoesNotContain("Error:", Log);
+		Assert.Equal(1, Host.LoadedLevel);
+	}
+
+	[Fact]
+	public void LeaderboardRow_PastTheEnd_IsLeftUnfilled()
+	{
+		OpenLeaderboard();
+		Find("Main Camera/TopChecker").transform.localPosition = new Vector3(0, 30, 50);
+		Do("drag 400", "wait 4");
+		Assert.Contains("text Rank_Text: 20", Show());
 		Assert.DoesNotContain("Error:", Log);
 	}
 }
