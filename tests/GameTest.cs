@@ -87,6 +87,15 @@ public abstract class GameTest : IDisposable
 		return shown;
 	}
 
+	// Runs the action with every request sent to a closed port, as with no network.
+	protected static void Offline(Action action)
+	{
+		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
+		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:1");
+		try { action(); }
+		finally { Environment.SetEnvironmentVariable("GAME_SERVER", server); }
+	}
+
 	protected List<string> Show() { return Host.Show(); }
 	protected static GameObject Find(string path) { return Host.Find(path); }
 	protected static T Get<T>(string path) where T : Component { return Host.Find(path).GetComponent<T>(); }

@@ -49,12 +49,9 @@ public class ScoreSyncTests : GameTest
 	[Fact]
 	public void TokenUpload_IsSentAgainAfterAFailure()
 	{
-		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
 		LoggedIn(0, null);
 		PlayerPrefs.SetInt("NeedUpdateToken", 1);
-		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:1");
-		try { PushNotification.instance.UpdateTokenID(); Do("wait 0.5"); }
-		finally { Environment.SetEnvironmentVariable("GAME_SERVER", server); }
+		Offline(() => { PushNotification.instance.UpdateTokenID(); Do("wait 0.5"); });
 		Assert.Contains("WWW Send Token Error", Log);
 		Assert.Equal(1, PlayerPrefs.GetInt("NeedUpdateToken"));
 		PushNotification.instance.UpdateTokenID();
@@ -66,13 +63,10 @@ public class ScoreSyncTests : GameTest
 	[Fact]
 	public void GetScore_GraphErrorLogsOut()
 	{
-		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
 		PlayerPrefs.SetString("player_id", "1");
 		Launch("game", "1:Ann");
 		Do("wait 1");
-		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:1");
-		try { GameFacebook.instance.Login(); Do("wait 0.5"); }
-		finally { Environment.SetEnvironmentVariable("GAME_SERVER", server); }
+		Offline(() => { GameFacebook.instance.Login(); Do("wait 0.5"); });
 		Assert.False(GameFacebook.instance.loggedIn);
 		Assert.Equal("", PlayerPrefs.GetString("player_id"));
 		Assert.Equal(1, PlayerPrefs.GetInt("NeedUpdateToken"));
@@ -217,13 +211,10 @@ public class VoiceAndLeaderboardTests : GameTest
 	[Fact]
 	public void Ranking_WithTheGraphDown_StillOpensTheLeaderboard()
 	{
-		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
 		Launch("game", "1:Ann");
 		PlayToGameOver();
 		Do("tap Facebook", "wait 2");
-		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:1");
-		try { Do("tap Ranking", "wait 2"); }
-		finally { Environment.SetEnvironmentVariable("GAME_SERVER", server); }
+		Offline(() => Do("tap Ranking", "wait 2"));
 		Assert.DoesNotContain("Error:", Log);
 		Assert.Equal(1, Host.LoadedLevel);
 	}
