@@ -50,13 +50,7 @@ public class GameFacebook : MonoBehaviour
 	public string currentId { get { return _currentId; } }
 	public string currentName { get {  return _currentName; } }
 	public bool loggedIn { get { 
-			
-			bool isSessionValid = false;
-			 {
-	 			isSessionValid = FacebookAndroid.isSessionValid(); 
-			 }
-			
-			return isSessionValid; 
+			return FacebookAndroid.isSessionValid(); 
 		}
 	}
 	
@@ -291,7 +285,6 @@ public class GameFacebook : MonoBehaviour
 		
 		bool allPermissionsAreInPlace = false;
 		int checkPermissions = 0;
-		bool permissionPluginUpdated = false;
 
 		// get permissions
          List<object> cachedPermissions = FacebookAndroid.getSessionPermissions();
@@ -356,14 +349,10 @@ public class GameFacebook : MonoBehaviour
 	private void PostScore(int score)
 	{
 		string apiEndpoint = "me/scores";
-		Dictionary<string, object> args;
-		
-		var dict = new Dictionary<string, object>()
+		var args = new Dictionary<string, object>()
 		{
 			{ "score", score.ToString() },
 		};
-		
-		args = dict;
 
 
          Facebook.instance.graphRequest(apiEndpoint, Prime31.HTTPVerb.POST, args, OnPostGraphComplete);
@@ -481,7 +470,7 @@ public class GameFacebook : MonoBehaviour
 			leaderboardCallback = callback;
 
 		// This may prompt for missing permissions. The leaderboard is requested either way.
-		bool isPermissionOK = CheckPermissions();
+		CheckPermissions();
 
 		// get leaderboard
 		string apiEndpoint = "/" + GameFacebook.FB_APP_ID + "/scores";
@@ -544,7 +533,7 @@ public class GameFacebook : MonoBehaviour
 		if (it < minimun_sound)
 		{
 			// create playerDetial
-			for(it =  it;
+			for(;
 			    it < minimun_sound;
 			    it++)
 			{
