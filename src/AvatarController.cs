@@ -76,7 +76,7 @@ public class AvatarController : MonoBehaviour {
 	
 	void Awake()
 	{	
-		float ratio = (float)Screen.width / (float)Screen.height;
+		float ratio = (float)Screen.width / Screen.height;
 		Debug.Log("ratio : "+Screen.width+" : "+Screen.height);
 		Debug.Log("1080f/1920f "+(1080f/1920f));
 		

@@ -55,7 +55,7 @@ public class BlurBranchSpawner : MonoBehaviour {
 		spawnPosition+=Random.Range(minTopDistance, maxTopDistance);
 		
 		// X is random between sideDistance and 0; Z stays at branchDistance.
-		GameObject tempBranch = Instantiate(branchPrefab, new Vector3(Random.Range (sideDistance,0f) ,spawnPosition,branchDistance), Quaternion.identity) as GameObject;
+		Instantiate(branchPrefab, new Vector3(Random.Range (sideDistance,0f) ,spawnPosition,branchDistance), Quaternion.identity);
 	}
 	
 	// Update is called once per frame

@@ -30,10 +30,10 @@ public class ScrollCameraScript : MonoBehaviour
 		lerpPoint = transform.position.y;
 		maximunTopPos = transform.position.y;
 		
-		scrollSpd = (float)0.1;
+		scrollSpd = 0.1f;
 		
 		lerpForce = 5;
-		lerpSpeed = (float)0.9;
+		lerpSpeed = 0.9f;
 	}
 
 	/// <summary>
