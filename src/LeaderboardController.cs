@@ -160,45 +160,45 @@ public class LeaderboardController : MonoBehaviour
             }
         }
 
-        LeaderboardController newObstacles = waitingPlayerRank[0];
+        LeaderboardController newRank = waitingPlayerRank[0];
         // For example, listNo 3 is placed at y = -9.5 + 3 * -4 = -21.5.
-        newObstacles.gameObject.transform.position = new Vector3(0, -9.5f + (listNo * _SpawnDistance), 0);
-        newObstacles.isActive = true;
-        newObstacles.currentPosInList = listNo;
+        newRank.gameObject.transform.position = new Vector3(0, -9.5f + (listNo * _SpawnDistance), 0);
+        newRank.isActive = true;
+        newRank.currentPosInList = listNo;
         if (onTop)
         {
-            activePlayerRank.Insert(0, newObstacles);
+            activePlayerRank.Insert(0, newRank);
         }
         else
         {
-            activePlayerRank.Add(newObstacles);
+            activePlayerRank.Add(newRank);
         }
 
-        waitingPlayerRank.Remove(newObstacles);
+        waitingPlayerRank.Remove(newRank);
 
         if (listNo < playerDetailList.Count && !disableBtmSet)
         {
             Debug.Log("set player detail : " + listNo + "   count : " + playerDetailList.Count);
-            newObstacles.playerRankObjects.name_Textmesh.text = playerDetailList[listNo].player_Name;
-            newObstacles.playerRankObjects.score_Textmesh.text = playerDetailList[listNo].player_Score.ToString();
-            newObstacles.playerRankObjects.rank_Textmesh.text = (listNo + 1).ToString();
+            newRank.playerRankObjects.name_Textmesh.text = playerDetailList[listNo].player_Name;
+            newRank.playerRankObjects.score_Textmesh.text = playerDetailList[listNo].player_Score.ToString();
+            newRank.playerRankObjects.rank_Textmesh.text = (listNo + 1).ToString();
 
             // The local player's row is found by matching the saved player_name, so two players
             // with that same name would both be highlighted.
             if (playerDetailList[listNo].player_Name == PlayerPrefs.GetString("player_name"))
             {
-                newObstacles.baseBar.renderer.material = newObstacles.base_HighLight;
+                newRank.baseBar.renderer.material = newRank.base_HighLight;
             }
             else
             {
-                newObstacles.baseBar.renderer.material = newObstacles.base_Normal;
+                newRank.baseBar.renderer.material = newRank.base_Normal;
             }
 
-            newObstacles.pictureIsSet = false;
+            newRank.pictureIsSet = false;
             if (playerDetailList[listNo].player_Img != null)
             {
-                newObstacles.playerPictureMat.mainTexture = playerDetailList[listNo].player_Img;
-                newObstacles.pictureIsSet = true;
+                newRank.playerPictureMat.mainTexture = playerDetailList[listNo].player_Img;
+                newRank.pictureIsSet = true;
             }
         }
         else
