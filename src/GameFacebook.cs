@@ -450,10 +450,6 @@ public class GameFacebook : MonoBehaviour
 		Debug.Log("id : " + id);
 		Debug.Log("score : " + score);
 
-		if(score > bestScore){
-			_bestScore = score;
-			PlayerPrefs.SetInt("player_score", _bestScore);
-		}
 		_currentId = id;
 		_currentName = name;
 	}
