@@ -34,7 +34,7 @@ public static class Driver
 		Host.LoadLevel(SceneNames[scene]);
 	}
 
-	static Vector2 Target(string target)
+	public static Vector2 Target(string target)
 	{
 		string[] xy = target.Split(',');
 		if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
@@ -47,7 +47,7 @@ public static class Driver
 		return new Vector2(p.x, p.y);
 	}
 
-	static void Touch(TouchPhase phase, Vector2 at, Vector2 delta) { Input.SetTouch(phase, at, delta); Host.Frame(); }
+	public static void Touch(TouchPhase phase, Vector2 at, Vector2 delta) { Input.SetTouch(phase, at, delta); Host.Frame(); }
 
 	static int FramesFor(string seconds) { return (int)Math.Round(float.Parse(seconds, CultureInfo.InvariantCulture) * 60); }
 

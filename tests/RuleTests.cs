@@ -124,12 +124,7 @@ public class GameOverScreenTests : GameTest
 		Assert.False(Find("GameOverUI/Record").animation.isPlaying);
 	}
 
-	void Touch(TouchPhase phase, string target)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint(Find(target).transform.position);
-		Input.SetTouch(phase, new Vector2(p.x, p.y), new Vector2(0, 0));
-		Host.Frame();
-	}
+	static void Touch(TouchPhase phase, string target) { Driver.Touch(phase, Driver.Target(target), new Vector2(0, 0)); }
 
 	[Fact]
 	public void Buttons_ActOnlyWhenReleasedOnTheButtonTheyBeganOn()
@@ -146,8 +141,7 @@ public class GameOverScreenTests : GameTest
 		Do("wait 0.5");
 		Assert.DoesNotContain("ReplayButtonPressed", Log);
 		Assert.DoesNotContain("StartRecording", Log);
-		Input.SetTouch(TouchPhase.Began, new Vector2(540, 1900), new Vector2(0, 0));
-		Host.Frame();
+		Touch(TouchPhase.Began, "540,1900");
 		Touch(TouchPhase.Ended, "GameOverUI/Replay");
 		Do("wait 0.5");
 		Assert.DoesNotContain("ReplayButtonPressed", Log);
